@@ -46,6 +46,7 @@ public class EditorHandler : MonoBehaviour
             HightInput.text = "20";
         if (int.Parse(WidthInput.text) > 20)
             WidthInput.text = "20";
+        Grid.instance.SetUpGrid(int.Parse(WidthInput.text), int.Parse(HightInput.text));
     }
     public void OnClickColor(Image img)
     {
@@ -53,6 +54,8 @@ public class EditorHandler : MonoBehaviour
     }
     public void OnClickItem(Item item)
     {
+        item.currentColor = currentColor;
+        item.graphic.color = Colors[currentColor];
     }
     public void OnClickPlay()
     {
@@ -112,6 +115,7 @@ public class EditorHandler : MonoBehaviour
         GameHandler.instance.solvedWords = 0;
         GameHandler.instance.currentLvlNum  = level;
         Grid.instance.CreateItemsFromList(Reader.GetItemsFromJson(Reader.ReadFile(level)));
+        GameHandler.instance.currentLevelString = Reader.ReadFile(level);
         GameHandler.instance.LevelLoaded();
     }
     public void Load(int lvlNum)

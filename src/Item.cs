@@ -56,6 +56,7 @@ public class Item : MonoBehaviour
     public void SetUp(int color, Vector2 xy, string _letter1, string _letter2, int _side, int _slotId)
     {
         slotId = _slotId;
+        currentColor = color;
         myChar1 = _letter1;
         myChar1 = (myChar1 == " " || myChar1 == "blank" || myChar1 == System.String.Empty) ? System.String.Empty : myChar1;
         myChar2 = _letter2;

@@ -1,0 +1,7 @@
+namespace ObraNor
+{
+    public enum RewardType
+    {
+        Coin
+    }
+}
