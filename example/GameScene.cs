@@ -133,6 +133,7 @@ public class GameScene
         Button(ui.transform, "FreeHint", () => ads.ShowRewardedAd(3));
         Button(ui.transform, "SpinCoins", () => ads.ShowRewardedAd(1));
         game.noAdsBtn = new[] { Button(ui.transform, "NoAds", player.RemoveAds) };
+        Button(ui.transform, "NewPlayer", player.SetNewPlayer);
         Button(ui.transform, "Mute", audio.MuteMusic);
         Button(ui.transform, "Unmute", audio.UnmuteMusic);
         List<GameObject> loggedOut = new List<GameObject> { Button(ui.transform, "Login", facebook.FBLogin).gameObject };

@@ -26,11 +26,6 @@ namespace LanleRex
                 Debug.Log("Next reward is not ready yet");
                 return;
             }
-            if (rewards.Count == 0)
-            {
-                Debug.Log("No daily rewards set");
-                return;
-            }
             int day = PlayerPrefs.GetInt(DAY_KEY, 0) + 1;
             if (day > rewards.Count)
             {

@@ -58,7 +58,6 @@ public class ParticleSystem : Component
     public bool isPlaying { get; private set; }
 
     public void Play() => isPlaying = true;
-    public void Stop() => isPlaying = false;
 
     [Serializable]
     public class MainModule

@@ -139,20 +139,21 @@ public class Object
             }
             return a;
         }
-        if (type.IsGenericType && (value is IList || value is IDictionary))
+        if (type.IsGenericType && value is IList list)
         {
-            object copy = Activator.CreateInstance(type);
-            foreach (object e in (IEnumerable)value)
+            IList copy = (IList)Activator.CreateInstance(type);
+            foreach (object e in list)
             {
-                if (copy is IList list)
-                {
-                    list.Add(CloneValue(e, map));
-                }
-                else
-                {
-                    DictionaryEntry entry = (DictionaryEntry)e;
-                    ((IDictionary)copy).Add(CloneValue(entry.Key, map), CloneValue(entry.Value, map));
-                }
+                copy.Add(CloneValue(e, map));
+            }
+            return copy;
+        }
+        if (type.IsGenericType && value is IDictionary dictionary)
+        {
+            IDictionary copy = (IDictionary)Activator.CreateInstance(type);
+            foreach (DictionaryEntry entry in dictionary)
+            {
+                copy.Add(CloneValue(entry.Key, map), CloneValue(entry.Value, map));
             }
             return copy;
         }

@@ -77,20 +77,11 @@ public static class PlayerPrefs
 
     public static int GetInt(string key) => GetInt(key, 0);
     public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out int value) ? value : defaultValue;
-    public static bool HasKey(string key) => Values.ContainsKey(key);
 
     public static void SetInt(string key, int value)
     {
         Values[key] = value;
         Save();
-    }
-
-    public static void DeleteKey(string key)
-    {
-        if (Values.Remove(key))
-        {
-            Save();
-        }
     }
 
     public static void Save()
