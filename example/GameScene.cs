@@ -307,8 +307,6 @@ public class GameScene
     /// </summary>
     private void PointerPhysics()
     {
-        if (slices == null || slices.Length == 0 || !slices[0])
-            return;
         float angle = 360f / slices.Length;
         int under = (int)Math.Round(LuckyWheel.instance.wheelToRotate.eulerAngles.z / angle) % slices.Length;
         if (under != sliceUnderPointer)

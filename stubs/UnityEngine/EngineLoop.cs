@@ -97,11 +97,12 @@ public static class EngineLoop
     public static void PressKey(KeyCode key) => keysPressed.Add(key);
 
     /// <summary>
-    /// Destroys every object at once (no messages), clears the queues and keys, time back to 0,
-    /// timeScale 1; PlayerPrefs are read again from their folder. AfterFrame is kept.
+    /// Destroys every object at once (no messages), clears the queues, keys and AfterFrame, time
+    /// back to 0, timeScale 1; PlayerPrefs are read again from their folder.
     /// </summary>
     public static void Reset()
     {
+        AfterFrame = null;
         objects.ForEach(go => go.destroyed = true);
         components.ForEach(c => c.destroyed = true);
         objects.Clear();

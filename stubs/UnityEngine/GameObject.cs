@@ -11,10 +11,6 @@ public sealed class GameObject : Object
     internal readonly List<Component> components = new List<Component>();
     internal bool active = true;
 
-    public GameObject() : this("New Game Object")
-    {
-    }
-
     public GameObject(string name) : this(name, false)
     {
     }

@@ -23,10 +23,7 @@ public struct Vector2
 
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => a * d;
-    public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
     public static bool operator ==(Vector2 a, Vector2 b) => a.Equals(b);
     public static bool operator !=(Vector2 a, Vector2 b) => !a.Equals(b);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
@@ -60,10 +57,7 @@ public struct Vector3
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
-    public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
     public static bool operator ==(Vector3 a, Vector3 b) => a.Equals(b);
     public static bool operator !=(Vector3 a, Vector3 b) => !a.Equals(b);
 
