@@ -254,7 +254,6 @@ public class GameScene
         manager.rewardIcon = Make("RewardIcon", manager.rewardWin.transform).AddComponent<Image>();
         manager.rewardText = Text("RewardText", manager.rewardWin.transform);
         Button(manager.rewardWin.transform, "Collect", wheel.CollectReward);
-        Button(manager.rewardWin.transform, "Close", manager.CloseWin);
         manager.rewardWin.SetActive(false);
         manager.btnz = new[] { Button(wheelGo.transform, "WheelBack", () => game.TriggerUI("Menu")) };
         Set(game, "wheelMenuBtn", Button(ui, "WheelMenu", () => game.TriggerUI("Wheel")).gameObject);
@@ -331,10 +330,7 @@ public class GameScene
                 Item item = Grid.instance.GetItem(int.Parse(args[1]), int.Parse(args[2]));
                 if (item == null)
                     return "no tile at " + args[1] + " " + args[2];
-                if (args[0] == "tap")
-                    item.OnClickItem();
-                else
-                    item.OnClickEditor();
+                Handle(args[0] == "tap" ? item.OnClickItem : item.OnClickEditor);
                 EngineLoop.Frame();
                 return "tapped " + item.activeChar;
             case "click":
@@ -345,7 +341,7 @@ public class GameScene
                 if (btn == null)
                     go.SendMessage("OnMouseDown");
                 else if (btn.interactable)
-                    btn.onClick.Invoke();
+                    Handle(btn.onClick.Invoke);
                 else
                     return go.name + " is not interactable";
                 EngineLoop.Frame();
@@ -420,6 +416,19 @@ public class GameScene
     public static GameObject Find(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().LastOrDefault(t => t.name == name)?.gameObject;
+    }
+
+    // As the engine's event system does, an exception thrown by an input handler is logged.
+    private static void Handle(Action handler)
+    {
+        try
+        {
+            handler();
+        }
+        catch (Exception e)
+        {
+            Debug.LogError(e);
+        }
     }
 
     private static string Rest(string[] args, int from)

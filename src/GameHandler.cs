@@ -233,7 +233,8 @@ public class GameHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the next level file; after the last one the current theme's level select shows.
+    /// Loads the next level file; after the last one the current theme's level select shows, or, with
+    /// no theme chosen, the saved last theme's, as Play shows.
     /// </summary>
     public void NextLevel()
     {
@@ -248,7 +249,7 @@ public class GameHandler : MonoBehaviour
         }
         else
         {
-            ShowLevelSelect(EditorHandler.instance.themes.IndexOf(currentTheme));
+            ShowLevelSelect(currentTheme == null ? PlayerInfo.instance.playerData.progress.lastTheme : EditorHandler.instance.themes.IndexOf(currentTheme));
         }
     }
 

@@ -69,7 +69,9 @@ public class RuleTests : SceneTest
         New();
         Run("click Spin", "wait 5");
         Assert.Matches(@"^23:59:\d+$", Text("FreeSpinTimer"));
-        Run("click Close", "click Spin");
+        Run("click Collect", "wait 2");
+        PlayerInfo.instance.SubtractCurrency(Currency);
+        Run("click Spin");
         Assert.NotNull(Find("Popup5"));
         Assert.False(LuckyWheel.instance.spinning);
         PlayerInfo.instance.AddCurrency(60);
@@ -106,5 +108,8 @@ public class RuleTests : SceneTest
         Run(Solve1);
         Assert.Equal(3, ES2.Load<int>("lastLevel"));
         Assert.Equal(3, PlayerInfo.instance.playerData.progress.lastLvl);
+        Again();
+        Run("type LoadLevel 3", "click Load", "tap 1 0", "tap 0 1", "wait 1", "click Next", "wait 3");
+        Assert.Equal("Meadow", Text("ThemeTitle"));
     }
 }

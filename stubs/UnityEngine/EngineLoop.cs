@@ -347,7 +347,15 @@ public static class EngineLoop
             {
                 received = true;
                 ParameterInfo[] ps = target.GetParameters();
-                Invoke(s, target, ps.Length == 0 ? null : new[] { Convert(value, ps[0].ParameterType) });
+                try
+                {
+                    Invoke(s, target, ps.Length == 0 ? null : new[] { Convert(value, ps[0].ParameterType) });
+                }
+                catch (Exception e)
+                {
+                    // A value the parameter can't take, e.g. "abc" for an int, is logged like a throw.
+                    Debug.LogError(e);
+                }
             }
         }
         if (!received)
