@@ -13,7 +13,14 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
-            Console.WriteLine(scene.Command(line));
+            try
+            {
+                Console.WriteLine(scene.Command(line));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("Error: " + e.Message);
+            }
         }
         EngineLoop.Focus(false);
     }
