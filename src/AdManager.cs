@@ -54,14 +54,27 @@ public class AdManager : MonoBehaviour
         GameHandler.OnGameStart += ShowBanner;
         GameHandler.OnGameEnd += HideBanner;
     }
+    private void OnDestroy()
+    {
+        GameHandler.OnGameStart -= ShowBanner;
+        GameHandler.OnGameEnd -= HideBanner;
+        if (bannerView != null)
+        {
+            bannerView.Destroy();
+        }
+    }
     void InitAppID()
     {
         string appId = "YOUR_ADMOB_APP_ID";
-        // When testing is set, the placeholder app id is kept; otherwise the Android id is used on
-        // every platform, since IosAppId is never read.
+        // When testing is set, the placeholder app id is kept; otherwise the iOS id on iOS and the
+        // Android id elsewhere.
         if (!testing)
         {
+#if UNITY_IOS
+            appId = IosAppId;
+#else
             appId = androidAppId;
+#endif
         }
         MobileAds.Initialize(appId);
         RequestBanner();
@@ -80,7 +93,11 @@ public class AdManager : MonoBehaviour
         string adUnitId = "YOUR_ADMOB_BANNER_AD_UNIT_ID";
         if (!testing)
         {
+#if UNITY_IOS
+            adUnitId = iosBannerAdId;
+#else
             adUnitId = bannerAdId;
+#endif
         }
         // The computed size only resizes bannerSim; the real banner below uses the fixed
         // AdSize.Banner. For example, a 1080x2160 screen gives bannerSim 1080x102.
@@ -103,7 +120,11 @@ public class AdManager : MonoBehaviour
         string adUnitId = "ca-app-pub-3940256099942544/1033173712";
         if (!testing)
         {
+#if UNITY_IOS
+            adUnitId = iosInterstitialAdId;
+#else
             adUnitId = interstitialAdId;
+#endif
         }
 
         // Initialize an InterstitialAd.
@@ -121,7 +142,11 @@ public class AdManager : MonoBehaviour
         string adUnitId = "ca-app-pub-3940256099942544/5224354917";
         if (!testing)
         {
+#if UNITY_IOS
+            adUnitId = iosRewardedSpin;
+#else
             adUnitId = rewardedSpin;
+#endif
         }
             // Create an empty ad request.
         AdRequest adRequest = new AdRequest.Builder().Build();

@@ -86,7 +86,7 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// Each effect gets its own instance under the main camera, so overlapping sounds don't cut
-    /// each other off. The instance is destroyed after the clip's length.
+    /// each other off. The instance is destroyed once the clip has played at its pitch.
     /// </summary>
     IEnumerator PlaySoundRoutine(AudioClip clip, bool randomPitch = false)
     {
@@ -102,7 +102,8 @@ public class AudioManager : MonoBehaviour
 
         player.Play();
 
-        yield return new WaitForSeconds(clip.length);
+        // A lower pitch plays slower, so the clip lasts its length divided by the pitch.
+        yield return new WaitForSeconds(clip.length / player.pitch);
 
         Destroy(soundGo);
     }

@@ -14,9 +14,8 @@ public class Word
     {
         word = _word;
         letters = new List<Letter>();
-        // The loop stops at Length - 1, so the last character of the word never becomes a Letter;
-        // an empty string throws no error and gives an empty list.
-        for (int i = 0; i < word.Length - 1; i++)
+        // An empty string throws no error and gives an empty list.
+        for (int i = 0; i < word.Length; i++)
         {
             letters.Add(new Letter(word[i]));
         }
@@ -26,7 +25,7 @@ public class Word
         go = _go;
         word = _word;
         letters = new List<Letter>();
-        for (int i = 0; i < word.Length - 1; i++)
+        for (int i = 0; i < word.Length; i++)
         {
             letters.Add(new Letter(word[i]));
         }

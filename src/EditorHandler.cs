@@ -94,12 +94,6 @@ public class EditorHandler : MonoBehaviour
     }
     public void Load()
     {
-
-        // The game is started and matched words are cleared before the Play check, so this happens
-        // even when loading is refused.
-        GameHandler.instance.GameStart();
-        GameHandler.instance.matchedWordsText.text = string.Empty;
-        GameHandler.instance.wordMatches = 0;
         if (Play)
         {
             ShowMeesage("you are in a game");
@@ -112,6 +106,9 @@ public class EditorHandler : MonoBehaviour
             ShowMeesage("error - check level");
             return;
         }
+        GameHandler.instance.GameStart();
+        GameHandler.instance.matchedWordsText.text = string.Empty;
+        GameHandler.instance.wordMatches = 0;
         GameHandler.instance.solvedWords = 0;
         GameHandler.instance.currentLvlNum  = level;
         Grid.instance.CreateItemsFromList(Reader.GetItemsFromJson(Reader.ReadFile(level)));

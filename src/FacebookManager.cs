@@ -29,12 +29,16 @@ public class FacebookManager : MonoBehaviour
 
     private  void Awake()
     {
-        // FB.Init runs only once per session; an Awake that runs later skips it, and its menus are
-        // not refreshed by SetInit.
+        // FB.Init runs only once per session; an Awake that runs later calls SetInit itself, so its
+        // menus show the login state.
         if (!FB.IsInitialized)
         {
             // Initialize the Facebook SDK
             FB.Init(SetInit, OnHideUnity);
+        }
+        else
+        {
+            SetInit();
         }
         // The first FacebookManager becomes the instance; later ones are kept but are not the
         // instance.

@@ -203,7 +203,7 @@ public class GameHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Acts once per level: Grid calls it once per tile of the row that completes the level.
+    /// Acts once per level: a row that matches again in a finished level calls it again.
     /// </summary>
     public void LevelComplete()
     {

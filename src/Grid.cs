@@ -282,38 +282,35 @@ public class Grid : MonoBehaviour
                     var rowItems = GetRowItems(y);
                     foreach (var item in rowItems)
                     {
-                        // The completion pass runs once per tile in the row, so wordMatches grows
-                        // by the tile count, not by one.
                         wordFlipped = true;
                         item.FlipSlot();
-                        var levelComplete = true;
-                        for (int w = 0; w < GameHandler.instance.words.Count; w++)
-                        {
-                            if (word == GameHandler.instance.words[w].word)
-                            {
-                                if (!GameHandler.instance.words[w].completed)
-                                {
-                                    AudioManager.instance.PlayMatchSound();
-                                }
-                                GameHandler.instance.words[w].go.GetComponent<WordContainerScript>().ShowWord(false);
-                                GameHandler.instance.words[w].completed = true;
-                                GameHandler.instance.timeSinceLastMatch = 0;
-                                GameHandler.instance.wordMatches++;
-                            }
-
-                            // The level completes only when every word reports completed;
-                            // LevelComplete can be called once per tile.
-                            if (!GameHandler.instance.words[w].IsCompleted())
-                            {
-                                levelComplete = false;
-                            }
-                        }
-                        if (levelComplete)
-                        {
-                            GameHandler.instance.LevelComplete();
-                        }
-
                     }
+                    var levelComplete = true;
+                    for (int w = 0; w < GameHandler.instance.words.Count; w++)
+                    {
+                        if (word == GameHandler.instance.words[w].word)
+                        {
+                            if (!GameHandler.instance.words[w].completed)
+                            {
+                                AudioManager.instance.PlayMatchSound();
+                            }
+                            GameHandler.instance.words[w].go.GetComponent<WordContainerScript>().ShowWord(false);
+                            GameHandler.instance.words[w].completed = true;
+                            GameHandler.instance.timeSinceLastMatch = 0;
+                            GameHandler.instance.wordMatches++;
+                        }
+
+                        // The level completes only when every word reports completed.
+                        if (!GameHandler.instance.words[w].IsCompleted())
+                        {
+                            levelComplete = false;
+                        }
+                    }
+                    if (levelComplete)
+                    {
+                        GameHandler.instance.LevelComplete();
+                    }
+
                 }
             }
 

@@ -120,9 +120,8 @@ public class Item : MonoBehaviour
         anim.SetTrigger("Flip");
         flipCount++;
         Debug.Log("Saving Flip Count : " + flipCount);
-        // The save key is the slot id followed by the level number, so slot 1 of level 23 and slot
-        // 12 of level 3 both use "123".
-        ES2.Save(flipCount, "" + slotId + GameHandler.instance.currentLvlNum.ToString());
+        // The save key is the slot id and the level number, kept apart by "_".
+        ES2.Save(flipCount, "" + slotId + "_" + GameHandler.instance.currentLvlNum.ToString());
     }
 
     public void Disappear()

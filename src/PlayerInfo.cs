@@ -50,16 +50,22 @@ public class PlayerInfo : MonoBehaviour
         playerData = new PlayerData();
         playerData.installTime = DateTime.Now;
         playerData.progress = new PlayerProgress();
+        playerData.hints = 5;
         ES2.Save<DateTime>(DateTime.Now, "installTime");
         ES2.Save<int>(0, "lastLevel");
         ES2.Save<int>(0, "lastTheme");
         ES2.Save<int>(0, "currency");
-        ES2.Save<int>(0, "hints");
+        ES2.Save<int>(5, "hints");
         ES2.Save<bool>(true, "showAds");
         ES2.Save<int>(0, "rating");
 
         ES2.Delete("lastFreeSpinUsed");
         ObraNor.LuckyWheel.instance.Spins = 1;
+        UpdateCurrencyUI();
+        foreach (var btn in GameHandler.instance.noAdsBtn)
+        {
+            btn.gameObject.SetActive(true);
+        }
     }
 
     /// <summary>

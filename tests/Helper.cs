@@ -24,6 +24,7 @@ public abstract class SceneTest : IDisposable
         GoogleMobileAds.Api.MobileAds.NoFill = false;
         UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Finished;
         AppsFlyer.trackedEvents.Clear();
+        Facebook.Unity.FB.LogOut();
         SystemInfo.deviceModel = "PC";
     }
 

@@ -126,6 +126,7 @@ public class JobTests : SceneTest
         Run("click Spin", "click NewPlayer");
         Assert.False(ES2.Exists("lastFreeSpinUsed"));
         Assert.Equal((0, true, 1), (ES2.Load<int>("currency"), ES2.Load<bool>("showAds"), LuckyWheel.instance.Spins));
+        Assert.Equal((5, 5), (ES2.Load<int>("hints"), PlayerInfo.instance.playerData.hints));
     }
 
     [Fact]
@@ -206,6 +207,9 @@ public class JobTests : SceneTest
         New();
         string[] loggedIn = { "Logout", "Share", "Request", "Invite", "Friends" };
         Run("click Login");
+        Assert.Null(Find("Login"));
+        Assert.All(loggedIn, n => Assert.NotNull(Find(n)));
+        Again(); // the SDK is already up: the new scene's menus still show the login
         Assert.Null(Find("Login"));
         Assert.All(loggedIn, n => Assert.NotNull(Find(n)));
         Run("click Logout");

@@ -41,6 +41,7 @@ public class RuleTests : SceneTest
         Run("click EditorPlay", "type SaveLevel 4", "type LoadLevel 1");
         Assert.Equal("you are in a game", Says("click Save"));
         Assert.Equal("you are in a game", Says("click Load"));
+        Assert.False(GameHandler.instance.inGame); // a refused load starts no game
         Assert.False(File.Exists(Path.Combine(dir, "Levels", "4.json")));
         Assert.Equal(60, Grid.instance.Items.Count);
     }

@@ -24,6 +24,8 @@ namespace ObraNor
         public void SetValues(int quant, Sprite sp)
         {
             valueText.text = Configs.GetValueFormated(quant);
+            valueShadow.text = valueText.text;
+            valueShadow2.text = valueText.text;
             iconSpRend.sprite = sp;
         }
         public void SetBgSprite(Sprite sp)

@@ -72,6 +72,12 @@ namespace GoogleMobileAds.Api
         {
             IsShown = false;
         }
+
+        public void Destroy()
+        {
+            IsShown = false;
+            UnityEngine.Debug.Log("BannerView.Destroy: " + unitId);
+        }
     }
 
     public class InterstitialAd
