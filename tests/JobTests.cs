@@ -1,4 +1,4 @@
-// One test a job of ../shared/DESIGN.md (J1..J19), each played through the start's commands.
+// One test a job, each played through the start's commands.
 using System;
 using System.IO;
 using System.Linq;
@@ -14,7 +14,7 @@ public class JobTests : SceneTest
     private static bool Overlay(string level) => Find(level).transform.GetChild(1).GetComponent<Image>().enabled;
 
     [Fact]
-    public void J1_LevelSelectShowsThemeAndLocksFromLastLevel()
+    public void LevelSelectShowsThemeAndLocksFromLastLevel()
     {
         New();
         Run("click Play");
@@ -34,7 +34,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J2_LevelButtonLoadsBoardSlotsAndBanner()
+    public void LevelButtonLoadsBoardSlotsAndBanner()
     {
         New();
         Run("click Play", "click Level 1", "wait 1");
@@ -49,7 +49,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J3_TapsSwapAndAMatchingRowFlips()
+    public void TapsSwapAndAMatchingRowFlips()
     {
         New();
         Run("click Play", "click Level 1", "wait 1", "tap 1 1", "tap 0 1");
@@ -64,7 +64,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J4_LastWordCompletesOnceAndNextLoadsLevel2()
+    public void LastWordCompletesOnceAndNextLoadsLevel2()
     {
         New();
         Run("click Play", "click Level 1", "wait 1");
@@ -82,7 +82,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J5_HintShowsTheNextUnfinishedWord()
+    public void HintShowsTheNextUnfinishedWord()
     {
         New();
         Run("click Play", "click Level 1", "wait 1", "click Hint");
@@ -93,7 +93,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J6_CoinsFlyToTheCounterAndGo()
+    public void CoinsFlyToTheCounterAndGo()
     {
         New();
         GameHandler g = GameHandler.instance;
@@ -111,7 +111,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J7_PlayerRecordDefaultsSavesAndResets()
+    public void PlayerRecordDefaultsSavesAndResets()
     {
         New();
         PlayerData d = PlayerInfo.instance.playerData;
@@ -130,7 +130,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J8_RewardedAdsPayTheirRewards()
+    public void RewardedAdsPayTheirRewards()
     {
         New();
         Run("click SpinCoins");
@@ -147,7 +147,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J9_InterstitialOnEvenLevelsAbove7AndDoubleCoinsPopupHides()
+    public void InterstitialOnEvenLevelsAbove7AndDoubleCoinsPopupHides()
     {
         New();
         foreach (int n in new[] { 8, 9, 10 })
@@ -170,7 +170,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J10_FreeSpinPaysTheSliceUnderThePointer()
+    public void FreeSpinPaysTheSliceUnderThePointer()
     {
         New();
         Run("click Spin");
@@ -190,7 +190,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J11_DailyClaimAddsToTheSavedTotal()
+    public void DailyClaimAddsToTheSavedTotal()
     {
         New();
         Run("click Claim");
@@ -202,7 +202,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J12_LoginAndLogoutSwapTheMenus()
+    public void LoginAndLogoutSwapTheMenus()
     {
         New();
         string[] loggedIn = { "Logout", "Share", "Request", "Invite", "Friends" };
@@ -218,7 +218,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J13_FirstLaunchEventOnceAndSessionsCount()
+    public void FirstLaunchEventOnceAndSessionsCount()
     {
         New();
         Assert.Equal(1, AppsFlyer.trackedEvents.Count(e => e == "First AppLaunch"));
@@ -231,7 +231,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J14_SoundsGoAfterTheirClipAndMusicMutes()
+    public void SoundsGoAfterTheirClipAndMusicMutes()
     {
         New();
         AudioSource music = Get<AudioSource>("Music");
@@ -250,7 +250,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J15_EditorSaveThenLoadKeepsTilesAndColour()
+    public void EditorSaveThenLoadKeepsTilesAndColour()
     {
         New();
         Run("type Height 2", "type Width 2", "click Set", "click Color2", "edit 0 0", "type SaveLevel 5", "click Save");
@@ -267,7 +267,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J16_AnimationEventHelpersPlay()
+    public void AnimationEventHelpersPlay()
     {
         New();
         Run("send AnimHelper PlayParticle1", "send AnimHelper PlayParticle2", "send AnimHelper PlaySound2", "send AnimHelper ItemClicked", "send ParticleHandler PlayParticles");
@@ -286,7 +286,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J17_PointRepeatsEveryInterval()
+    public void PointRepeatsEveryInterval()
     {
         New();
         Animator brain = Get<Animator>("Brain");
@@ -298,7 +298,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J18_MatchingDeviceGetsOffsetsAndScale()
+    public void MatchingDeviceGetsOffsetsAndScale()
     {
         SystemInfo.deviceModel = "iPhone10,3";
         New();
@@ -311,7 +311,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J19_SlicesShowTheirPrizesAndLightsBlink()
+    public void SlicesShowTheirPrizesAndLightsBlink()
     {
         New();
         for (int i = 0; i < 12; i++)
