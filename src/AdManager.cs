@@ -102,7 +102,6 @@ public class AdManager : MonoBehaviour
         // The computed size only resizes bannerSim; the real banner below uses the fixed
         // AdSize.Banner. For example, a 1080x2160 screen gives bannerSim 1080x102.
         Vector2 bannerSize = new Vector2(Screen.width , Screen.height/21);
-        AdSize size = new AdSize((int)bannerSize.x, (int)bannerSize.y);
         bannerSim.sizeDelta = bannerSize;
         // Create a standard banner at the bottom of the screen.
         this.bannerView = new BannerView(adUnitId,AdSize.Banner, AdPosition.Bottom);

@@ -89,8 +89,7 @@ public class EditorHandler : MonoBehaviour
     }
     public void SaveLevel(int lvl, LevelData lvlData)
     {
-        int level = lvl;
-        Reader.WritingToFile(level.ToString(), Reader.CreateJsonFromEditor(lvlData));
+        Reader.WritingToFile(lvl.ToString(), Reader.CreateJsonFromEditor(lvlData));
     }
     public void Load()
     {
@@ -150,7 +149,7 @@ public class EditorHandler : MonoBehaviour
                 {
                     string lvlText = lvl.text;
                     // The file is read once for every non-null level asset checked.
-                    if (lvlText == Reader.ReadFile(lvlNum).ToString())
+                    if (lvlText == Reader.ReadFile(lvlNum))
                     {
                         returningTheme = theme;
                         return returningTheme;

@@ -421,8 +421,7 @@ public class Grid : MonoBehaviour
     public List<Item> GetRowItems(int row)
     {
         List<Item> items = new List<Item>();
-        var orderedItems = FindObjectsOfType<Item>().ToList();
-        foreach (var item in orderedItems)
+        foreach (var item in FindObjectsOfType<Item>())
         {
             if (item.Xy.y == row)
             {

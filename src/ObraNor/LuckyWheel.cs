@@ -85,13 +85,10 @@ namespace ObraNor
             // Must run before lightCount is read, which returns lightObjs.Length.
             lightObjs = lightsParent.GetComponentsInChildren<DotLight>();
 
-            int lc = lightCount;
-            anglePerLight = 360 / lc;
-            int index = 0;
-            for (int i = 0; i < lc; i++)
+            anglePerLight = 360 / lightCount;
+            for (int i = 0; i < lightCount; i++)
             {
-                lightObjs[index].transform.localEulerAngles = new Vector3(0, 0, i * -anglePerLight);
-                index++;
+                lightObjs[i].transform.localEulerAngles = new Vector3(0, 0, i * -anglePerLight);
             }
             // Needs dots and lightObjs filled first.
             AnimateWheel(true);
