@@ -138,23 +138,22 @@ namespace ObraNor
                 if ((ulong)System.DateTime.Now.Ticks > lastFreeSpinUsed)
                 {
 
-                    // DateTime ticks are 100 ns, so 864000000000 ticks is 86400 seconds, one day.
                     ulong diff = ((ulong)System.DateTime.Now.Ticks) - lastFreeSpinUsed;
-                    ulong m = diff / System.TimeSpan.TicksPerSecond;
+                    ulong seconds = diff / System.TimeSpan.TicksPerSecond;
                     if (Spins < 1)
                     {
-                        float secondsLeft = 24.0f * 3600.0f;
-                        if (m >= secondsLeft)
+                        float secondsPerDay = 24.0f * 3600.0f;
+                        if (seconds >= secondsPerDay)
                         {
                             GetFreeSpin();
                         }
                         else
                         {
-                            if (diff < 864000000000)
+                            if (diff < System.TimeSpan.TicksPerDay)
                             {
                                 // The remaining ticks become a time of day for display, unpadded:
                                 // 3 h 5 min 9 s left shows "3:5:9".
-                                System.DateTime dt = new System.DateTime(864000000000 - (long)diff);
+                                System.DateTime dt = new System.DateTime(System.TimeSpan.TicksPerDay - (long)diff);
                                 string formatedTime = "" + dt.Hour + ":" + dt.Minute + ":" + dt.Second + "";
                                 if (Spins < 1)
                                 {
