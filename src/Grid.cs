@@ -156,17 +156,17 @@ public class Grid : MonoBehaviour
     {
         yield return new WaitForSeconds(0.3f);
         float boardOffset = 0;
-        bool rnt = false;
-        bool lnt = false;
+        bool hasLeftBlocks = false;
+        bool hasRightBlocks = false;
         // Rows -1 through 7 are scanned, so side blocks outside that range are not seen.
         for (int i = -1; i < 8; i++)
         {
             if (GetItem(-1, i) && GetItem(-1, i).side != 0)
-                rnt = true;
+                hasLeftBlocks = true;
             if (GetItem(Width - 1, i) && GetItem(Width - 1, i).side != 0)
-                lnt = true;
+                hasRightBlocks = true;
         }
-        if (rnt)
+        if (hasLeftBlocks)
             boardOffset += 50;
         Board.transform.localPosition = new Vector2(boardOffset, Board.transform.localPosition.y);
         GameHandler.instance.PositionArrows();
