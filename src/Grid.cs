@@ -79,15 +79,15 @@ public class Grid : MonoBehaviour
         DestroyAndClear();
         // The outer loop runs over Width and the inner over Height, and starts at -1, so one extra
         // column is created.
-        for (int y = -1; y < Width; ++y)
+        for (int x = -1; x < Width; ++x)
         {
-            for (int x = 0; x < Height; ++x)
+            for (int y = 0; y < Height; ++y)
             {
-                var item = SetItem(0, y, x, "Rand", string.Empty, 0, 0);
-                Items.Add(new Vector2(y, x), item);
-                // Slot id is the digits of y and x joined, so (1,2) gives 12; (-1,0) gives "-10",
+                var item = SetItem(0, x, y, "Rand", string.Empty, 0, 0);
+                Items.Add(new Vector2(x, y), item);
+                // Slot id is the digits of x and y joined, so (1,2) gives 12; (-1,0) gives "-10",
                 // which parses to -10.
-                item.slotId = System.Convert.ToInt32(y.ToString() + x.ToString());
+                item.slotId = System.Convert.ToInt32(x.ToString() + y.ToString());
             }
         }
         GameHandler.instance.PositionArrows();
