@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using System.Linq;
 
 /// <summary>
 /// Board of letter tiles; a single instance is exposed through the static instance field set in
@@ -157,14 +156,11 @@ public class Grid : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         float boardOffset = 0;
         bool hasLeftBlocks = false;
-        bool hasRightBlocks = false;
         // Rows -1 through 7 are scanned, so side blocks outside that range are not seen.
         for (int i = -1; i < 8; i++)
         {
             if (GetItem(-1, i) && GetItem(-1, i).side != 0)
                 hasLeftBlocks = true;
-            if (GetItem(Width - 1, i) && GetItem(Width - 1, i).side != 0)
-                hasRightBlocks = true;
         }
         if (hasLeftBlocks)
             boardOffset += 50;
